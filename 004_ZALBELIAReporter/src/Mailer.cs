@@ -1,0 +1,39 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Net.Mail;
+using System.Net;
+
+namespace ZALBELIA.Reporter
+{
+    public static class Mailer
+    {
+        public static void Send(string from, string password, string to,string icc, string subject, string text, bool html)
+        {
+            using (MailMessage mail = new MailMessage(from, to))
+            {
+                mail.Subject = subject;
+                mail.Body = text;
+                mail.IsBodyHtml = html;
+                mail.From = new MailAddress(from, "Selvotra.com");
+                mail.BodyEncoding = Encoding.UTF8;
+                if (!string.IsNullOrEmpty(icc))
+                {
+                    var iccs = icc.Split(new char[]{';'},StringSplitOptions.RemoveEmptyEntries);
+                    foreach(string iiccs in iccs)
+                        mail.Bcc.Add(iiccs.Trim());
+                }
+                SmtpClient client = new SmtpClient();
+                client.Host = "smtp.gmail.com";
+                client.EnableSsl = true;
+                NetworkCredential credentialInfo = new NetworkCredential(from, password);
+                client.UseDefaultCredentials = true;
+                client.Credentials = credentialInfo;
+
+                client.Port = 587;
+                client.Send(mail);
+            }
+
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System.Xml;
+using System.Xml.Linq;
+using System.IO;
+
+namespace ZALBELIA.Reporter
+{
+    public class XMLDocumentReader
+    {
+        Stream inputStream;
+        XMLElementProcessor elementProcessor;
+        int currentPage;
+
+        /// <summary>
+        /// reads input xml file into writer instruction
+        /// </summary>
+        public XMLDocumentReader(Stream inputStream,DocumentWriter writer)
+        {
+            elementProcessor = new XMLElementProcessor(writer);
+            this.inputStream = inputStream;
+        }
+
+        /// <summary>
+        /// Call writer's functions depends on XML data.
+        /// Specified pageToProcess is returned if found.
+        /// 
+        /// If page zero is specified then all pages are processed
+        /// </summary>
+        public void ReadPage(int pageno)
+        {
+            ReadAllPages(pageno);
+        }
+
+        public void ReadAllPages()
+        {
+            ReadAllPages(0);
+        }
+
+        public void ReadAllPages(int pageToProcess)
+        {
+            currentPage = 0;
+            using (XmlReader reader = XmlReader.Create(inputStream))
+            {
+                reader.MoveToContent();
+                while (reader.Read())
+                {
+                    XmlNodeType nType = reader.NodeType;
+                    if (nType != XmlNodeType.Element)
+                        continue;
+
+                    if (reader.LocalName == "report")
+                        if(ReadReport(reader.ReadSubtree(),pageToProcess))//if threre is only reqested page
+                            return;
+                }
+                reader.Close();
+            }
+        }
+
+        private bool ReadReport(XmlReader reader,int pageToProcess)
+        {
+            reader.MoveToContent();
+            bool found = false;
+            while (reader.Read())
+            {
+                XmlNodeType nType = reader.NodeType;
+                if (nType != XmlNodeType.Element)
+                    continue;
+
+                XElement el = XNode.ReadFrom(reader) as XElement;
+                currentPage++;
+                found = currentPage == pageToProcess;
+
+                if (found || pageToProcess == 0)
+                {
+                    elementProcessor.Page(el);
+                }
+            }
+            reader.Close();
+            return found;
+        }
+    }
+}
