@@ -24,13 +24,16 @@ namespace ZALBELIA.Reporter
                         mail.Bcc.Add(iiccs.Trim());
                 }
                 SmtpClient client = new SmtpClient();
-                client.Host = "smtp.gmail.com";
+                if (string.IsNullOrEmpty(client.Host)) // no SMTP host in the calling program's configuration
+                {
+                    client.Host = "smtp.gmail.com";
+                    client.Port = 587;
+                }
                 client.EnableSsl = true;
                 NetworkCredential credentialInfo = new NetworkCredential(from, password);
-                client.UseDefaultCredentials = true;
+                client.UseDefaultCredentials = false;
                 client.Credentials = credentialInfo;
 
-                client.Port = 587;
                 client.Send(mail);
             }
 

@@ -1,109 +1,109 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime;
 using System.Xml.Linq;
-using System.Globalization;
 
 namespace ZALBELIA.Reporter
 {
-    /// <summary>
-    /// Supporting class for report data reader, processes element from report and call
-    /// appropriate DocumentWriter functions.
-    /// </summary>
-    class XMLElementProcessor
+    public class XMLElementProcessor
     {
-        enum StampTypes { undef, header, footer }
-
-        StampTypes stampType;
         DocumentWriter writer;
-
+        List<Style> styles = new List<Style>();
 
         public XMLElementProcessor(DocumentWriter writer)
         {
             this.writer = writer;
+            // The writer holds this same list, so styles added later by GetStyle are visible to it
+            // without being handed over again.
+            writer.Styles = styles;
         }
 
-        public void Page(XElement report)
+        public void Page(XElement el)
         {
-            //clear styles
-            writer.Styles = new List<Style>();
-            foreach (XElement type in report.Elements("style-catalog").Single().Elements("data-type")){
-                Style s = new Style();
-                s.fontSize = (Double.Parse(type.Element("font").Attribute("size").Value,CultureInfo.InvariantCulture) / 3.937).ToString("0.0",CultureInfo.InvariantCulture);//in pixels
-                s.fontFamily = type.Element("font").Attribute("name").Value;
-                s.Bold = type.Element("font").Attribute("style").Value.Contains("Bold");
-                s.Italics = type.Element("font").Attribute("style").Value.Contains("Italic");
-                s.Color = ReportObject.GetColorAsCSS(type,"color","black");
-                s.BackColor = ReportObject.GetColorAsCSS(type,"background","");
-                s.Align = type.Element("justify").Attribute("horizontal").Value;
-                s.Name = type.Attribute("name").Value;
-                writer.Styles.Add(s);
-            }
-
-            XElement page = report.Element("page");
-            writer.NewPage(Double.Parse(page.Attribute("width").Value),Double.Parse(page.Attribute("height").Value));
-            stampType = StampTypes.undef;
-            processor(report);
+            double width = ReportObject.GetAttributeValue(el, "width");
+            double height = ReportObject.GetAttributeValue(el, "height");
+            writer.NewPage(width, height);
+            // Every child of a page is treated as a section, whatever its name.
+            foreach (var sec in el.Elements())
+                Section(sec);
             writer.EndPage();
         }
 
-        private void processor(XElement child)
+        void Section(XElement el)
         {
-             switch(child.Name.LocalName)
-             {
-                case "header":
-                    stampType = StampTypes.header; break;
-                case "footer":
-                    stampType = StampTypes.footer; break;
-                case "body":
-                    stampType = StampTypes.undef; break;
-                case "object":
-                    switch(child.Attribute("name").Value)
-                    {
-                        case "TextBox": writer.TextField(TextField(child)); break;
-                        case "RectangleShape": writer.Rectangle(Rectangle(child)); break;
-                        case "LineShape": writer.Line(Line(child)); break;
-                    }
-                    break;
+            foreach (var child in el.Elements())
+            {
+                string nodeName = child.Name.ToString();
+                // Matching on the "}name" suffix accepts these elements in any namespace, but
+                // never in no namespace, where the name has no closing brace.
+                if (nodeName.EndsWith("}textbox"))
+                    writer.TextField(CreateTextField(child));
+                else if (nodeName.EndsWith("}line"))
+                    writer.Line(CreateLine(child));
+                else if (nodeName.EndsWith("}rectangle"))
+                    writer.Rectangle(CreateRectangle(child));
+                else
+                    Console.WriteLine("unknown node:" + child.Name);
             }
         }
 
-        #region create report objects
-        private TextField TextField(XElement element)
+        Rectangle CreateRectangle(XElement el)
         {
-            var tf = new TextField
-            {
-                Text = element.Attribute("data").Value
-            };
-
-            SetCoordinates(element, tf);
-
+            Rectangle tf = new Rectangle();
+            tf.SetCoordinates(el);
             return tf;
         }
 
-        private Line Line(XElement element)
+        Line CreateLine(XElement el)
         {
-            var line = new Line();
- 
-            SetCoordinates(element, line);
-
-            line.type = "T";
+            Line line = new Line();
+            line.SetCoordinates(el);
             return line;
         }
 
-        private Rectangle Rectangle(XElement element)
+        TextField CreateTextField(XElement el)
         {
-            var r = new Rectangle();
-            SetCoordinates(element, r);
-            return r;
+            TextField tf = new TextField();
+            tf.SetCoordinates(el);
+            tf.Style = GetStyle(el);
+            tf.Text = el.Value;
+            return tf;
         }
 
-        private void SetCoordinates(XElement object_element, ReportObject obj)
+        Style GetStyle(XElement el)
         {
-            obj.SetCoordinates(object_element);
-        }
+            string fontStyle = ReportObject.GetAttributeValueAsString(el, "fontstyle");
+            Style newStyle = new Style()
+            {
+                Align = ReportObject.GetAttributeValueAsString(el, "align"),
+                fontSize = ReportObject.GetAttributeValueAsString(el, "fontsize") + "pt",
+                fontFamily = ReportObject.GetAttributeValueAsString(el, "fontname"),
+                Bold = fontStyle.Contains("B"),
+                Italics = fontStyle.Contains("I"),
+                Color = ReportObject.GetColorAsCSS(el, "forecolor", "black"),
+                BackColor = ReportObject.GetColorAsCSS(el, "backcolor", "white")
+            };
+            // Two text boxes share a style only when all seven properties match, so each distinct
+            // combination is stored once and reused.
+            Style existingStyle = styles.Where(x =>
+                     x.Align == newStyle.Align
+                  && x.fontSize == newStyle.fontSize
+                  && x.fontFamily == newStyle.fontFamily
+                  && x.Bold == newStyle.Bold
+                  && x.Italics == newStyle.Italics
+                  && x.Color == newStyle.Color
+                  && x.BackColor == newStyle.BackColor).FirstOrDefault();
 
-        
-        #endregion
+            if (existingStyle == null)
+            {
+                existingStyle = newStyle;
+                styles.Add(existingStyle);
+                // Named after the list grows, so the first new style is "s1", the second "s2", and
+                // so on; names stay unique because styles are only ever added.
+                existingStyle.Name = "s" + styles.Count;
+            }
+            return existingStyle;
+        }
     }
 }
