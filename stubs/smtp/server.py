@@ -33,7 +33,8 @@ context.load_cert_chain(cert, key)
 
 
 def authenticator(server, session, envelope, mechanism, auth_data):
-    return AuthResult(success=auth_data.login == user.encode() and auth_data.password == password.encode())
+    ok = auth_data.login == user.encode() and auth_data.password == password.encode()
+    return AuthResult(success=ok, handled=False)
 
 
 controller = Controller(Mailbox(maildir), hostname="127.0.0.1", port=int(port), tls_context=context,
