@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -37,19 +38,38 @@ namespace Tests
             Assert.Contains("<td class=\"s2\" style=\"\">Amount</td>", html);
             Assert.Contains("<td class=\"s1\" colspan=2 style=\"\">Totals</td>", html);
             Assert.Equal(2, Regex.Matches(html, "<table ").Count);
+
+            new Transformer().Transform("report.xml", target, "HTML");
+            Assert.Equal(html, File.ReadAllText(target));
+        }
+
+        static string RunProgram(string arguments)
+        {
+            using (var program = Process.Start(new ProcessStartInfo("mono", "XFRXTranformer.exe " + arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                string output = program.StandardOutput.ReadToEnd();
+                program.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void ProgramTellsItsUsageOrWritesTablesOnly()
+        {
+            Assert.Equal("XFRXTransform expects 3 parameters: source_file target_file output_type\n", RunProgram("report.xml"));
+
+            string target = Path.GetTempFileName();
+            RunProgram("report.xml " + target + " HTML_NOSTYLES");
+            string plain = File.ReadAllText(target);
+            Assert.StartsWith("<div", plain);
+            Assert.Equal(2, Regex.Matches(plain, "<table ").Count);
+            Assert.DoesNotContain("<style>", plain);
+            Assert.DoesNotContain("<head>", plain);
         }
 
         [Fact]
         public void WriterRules()
         {
-            // HTML_NOSTYLES: tables only
-            string target = Path.GetTempFileName();
-            Transformer.TransformToPlainHTML("report.xml", target, false);
-            string plain = File.ReadAllText(target);
-            Assert.StartsWith("<div", plain);
-            Assert.DoesNotContain("<style>", plain);
-            Assert.DoesNotContain("<head>", plain);
-
             // one page out of two
             var writer = new HTMLFlowLayoutWriter();
             new XMLDocumentReader(Report(Page1, Page2), writer).ReadPage(2);
