@@ -56,7 +56,8 @@ namespace Tests
         {
             string file = FileWith("x");
             Assert.Throws<WebException>(() => Serve(HttpStatusCode.InternalServerError, url => new httppost.putf().hputfile(url, file)));
-            Assert.ThrowsAny<Exception>(() => new httppost.putf().hputfile("http://127.0.0.1:9/", Path.Combine(Path.GetTempPath(), "no-such-file.txt")));
+            var missing = Assert.ThrowsAny<Exception>(() => new httppost.putf().hputfile("http://127.0.0.1:9/", Path.Combine(Path.GetTempPath(), "no-such-file.txt")));
+            Assert.IsType<FileNotFoundException>(missing.GetBaseException());
         }
     }
 }
