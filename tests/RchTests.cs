@@ -12,7 +12,7 @@ namespace Tests
 
         [Theory]
         [InlineData("IGLOBE", "LAN", "127.0.0.1", "=R1/$100\nX", "ERRORE")]      // last line not a command
-        [InlineData("IGLOBE", "LAN", "127.0.0.1", "X\n=T1", "=T1")]              // earlier error is lost
+        [InlineData("IGLOBE", "LAN", "127.0.0.1", "X\n=T1", "ERRORE")]           // an earlier error stands
         [InlineData("IGLOBE", "LAN", "", "=T1", "ERRORE")]                       // no IP: the open fails
         [InlineData("IGLOBE", "LAN", "127.0.0.1", "=T1\n\n", "ERRORE")]          // empty last reply
         [InlineData("UNKNOWN", "SERIAL", "127.0.0.1", "=T1", "=T1")]             // unknown model still sends

@@ -70,9 +70,9 @@ namespace Tests
         [Fact]
         public void WriterRules()
         {
-            // one page out of two
+            // one page out of two, with nothing between the pages
             var writer = new HTMLFlowLayoutWriter();
-            new XMLDocumentReader(Report(Page1, Page2), writer).ReadPage(2);
+            new XMLDocumentReader(Report(Page1.TrimEnd(), Page2), writer).ReadPage(2);
             Assert.Contains(">second</td>", writer.HTML);
             Assert.Single(Regex.Matches(writer.HTML, "<table "));
 

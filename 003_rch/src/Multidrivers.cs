@@ -126,8 +126,16 @@ namespace rch
                 // The "=K" command is sent once right after opening, before the batch; its reply
                 // is read into stest but never returned, so only the batch replies decide the
                 // result.
-                IOUserData = MySerialTest.DirectIO(0, 0, "=K");
-                stest = IOUserData.Object.ToString();
+                try
+                {
+                    IOUserData = MySerialTest.DirectIO(0, 0, "=K");
+                    stest = IOUserData.Object.ToString();
+                }
+                catch (Exception)
+                {
+                    vret = "ERRORE";
+                    ISConnected = false;
+                }
             }
 
             if (ISConnected)
@@ -137,9 +145,8 @@ namespace rch
                 {
                     using (StringReader reader = new StringReader(txtCMD))
                     {
-                        // Each line of txtCMD is one command. vret is overwritten on every line,
-                        // so only the last line's outcome is returned, and an earlier "ERRORE" or
-                        // "CARTAERRORE" is lost if a later line succeeds.
+                        // Each line of txtCMD is one command. A reply replaces vret only while no
+                        // line has failed, so a later success never replaces "ERRORE" or "CARTAERRORE".
                         while ((sLine = reader.ReadLine()) != null)
                         {
                             vvret = "";
@@ -161,7 +168,7 @@ namespace rch
                                 vret = "ERRORE";
 
                             }
-                            else
+                            else if (vret != "ERRORE" && vret != "CARTAERRORE")
                             {
                                 vret = IOUserData.Object.ToString();
                             }

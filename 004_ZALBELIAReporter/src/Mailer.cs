@@ -23,18 +23,20 @@ namespace ZALBELIA.Reporter
                     foreach(string iiccs in iccs)
                         mail.Bcc.Add(iiccs.Trim());
                 }
-                SmtpClient client = new SmtpClient();
-                if (string.IsNullOrEmpty(client.Host)) // no SMTP host in the calling program's configuration
+                using (SmtpClient client = new SmtpClient())
                 {
-                    client.Host = "smtp.gmail.com";
-                    client.Port = 587;
-                }
-                client.EnableSsl = true;
-                NetworkCredential credentialInfo = new NetworkCredential(from, password);
-                client.UseDefaultCredentials = false;
-                client.Credentials = credentialInfo;
+                    if (string.IsNullOrEmpty(client.Host)) // no SMTP host in the calling program's configuration
+                    {
+                        client.Host = "smtp.gmail.com";
+                        client.Port = 587;
+                    }
+                    client.EnableSsl = true;
+                    NetworkCredential credentialInfo = new NetworkCredential(from, password);
+                    client.UseDefaultCredentials = false;
+                    client.Credentials = credentialInfo;
 
-                client.Send(mail);
+                    client.Send(mail);
+                }
             }
 
         }

@@ -59,11 +59,16 @@ namespace ZALBELIA.Reporter
         {
             reader.MoveToContent();
             bool found = false;
-            while (reader.Read())
+            reader.Read();
+            // ReadFrom leaves the reader on the node after the page, so Read only moves past other nodes.
+            while (!reader.EOF)
             {
                 XmlNodeType nType = reader.NodeType;
                 if (nType != XmlNodeType.Element)
+                {
+                    reader.Read();
                     continue;
+                }
 
                 XElement el = XNode.ReadFrom(reader) as XElement;
                 currentPage++;
