@@ -124,8 +124,8 @@ namespace rch
             {
                 stest = "";
                 // The "=K" command is sent once right after opening, before the batch; its reply
-                // is read into stest but never returned, so only the batch replies decide the
-                // result.
+                // is read into stest but never returned. If it fails, the batch is not sent and
+                // the result is "ERRORE".
                 try
                 {
                     IOUserData = MySerialTest.DirectIO(0, 0, "=K");
@@ -145,8 +145,8 @@ namespace rch
                 {
                     using (StringReader reader = new StringReader(txtCMD))
                     {
-                        // Each line of txtCMD is one command. A reply replaces vret only while no
-                        // line has failed, so a later success never replaces "ERRORE" or "CARTAERRORE".
+                        // Each line of txtCMD is one command. A later success never replaces an
+                        // earlier "ERRORE" or "CARTAERRORE".
                         while ((sLine = reader.ReadLine()) != null)
                         {
                             vvret = "";
