@@ -95,14 +95,14 @@ namespace ZALBELIA.Reporter
                 var y = rowIndex(item.y0);
                 var yy = rowIndex(item.yy);
 
-                bool b = true;
+                bool firstRecord = true;
                 bool found = false;
                 MatrixRecord rec = null;
                 for (int i = x; i < xx; i++)
                 {
                     for (int j = y; j < yy; j++)
                     {
-                        if (b)//first record, later refers to it
+                        if (firstRecord)//later records refer to it
                         {
                             if (matrix.Exists(m => m.XX == i && m.YY == j))
                             {
@@ -137,7 +137,7 @@ namespace ZALBELIA.Reporter
                             });
 
                         }
-                        b = false;
+                        firstRecord = false;
                     }
                     if (found)
                         break;
@@ -291,12 +291,12 @@ namespace ZALBELIA.Reporter
             return findInList(x, _rows, start, MINIMAL_VERTICAL);
         }
 
-        private double findInList(double x, List<PivotRecord> list, bool start, double thrashhold)
+        private double findInList(double x, List<PivotRecord> list, bool start, double threshold)
         {
             PivotRecord p = null;
             foreach (var item in list)
             {
-                if (item.Pivot == x || Math.Abs(item.Pivot-x)<thrashhold)
+                if (item.Pivot == x || Math.Abs(item.Pivot-x)<threshold)
                 {
                     p = item;
                     break;

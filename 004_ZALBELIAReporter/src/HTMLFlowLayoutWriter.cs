@@ -25,9 +25,9 @@ namespace ZALBELIA.Reporter
                         sb.AppendFormat("background-color:{0};",style.BackColor);
                     sb.AppendFormat("color:{0};", style.Color);
                     if(style.Bold)
-                        sb.AppendFormat("font-weight: bold;", style.fontSize);
+                        sb.Append("font-weight: bold;");
                     if(style.Italics)
-                        sb.AppendFormat("font-style: italic;", style.fontSize);
+                        sb.Append("font-style: italic;");
                     sb.Append("}");
                 }
                 sb.Append("</style>");
@@ -101,14 +101,14 @@ namespace ZALBELIA.Reporter
                     sb.Append(string.Format("<tr style=\"height:{0}px\">", rowHeight));
                 }
 
-                int tdc = 0;
+                int emptyCells = 0;
                 for (int i = 0; i < _columns.Count - 1; i++)
                 {
                     var rec = matrix.Where(x => x.XX == i && x.YY == j).FirstOrDefault();
                     if (rec != null)
                     {
-                        AddTDs(tdc,sb);
-                        tdc = 0;
+                        AddTDs(emptyCells,sb);
+                        emptyCells = 0;
                         if (!rec.Spanned)
                         {
                             sb.Append("<td");
@@ -146,27 +146,27 @@ namespace ZALBELIA.Reporter
                                     if(! string.IsNullOrEmpty(t.LinkRef)) sb.AppendFormat("href=\"{0}\" ", WebUtility.HtmlEncode(t.LinkRef.TrimEnd()));
                                     sb.Append(">");
                                 }
-                                sb.AppendFormat("{0}", WebUtility.HtmlEncode(t.Text).Replace("{XFRX#13}","<BR>"));
+                                sb.Append(WebUtility.HtmlEncode(t.Text).Replace("{XFRX#13}","<BR>"));
                                 if(linked) sb.Append("</a>");
                             }
                             sb.Append("</td>");
                         }
                     }
                     else
-                        ++tdc;
+                        ++emptyCells;
                 }
-                AddTDs(tdc,sb);
+                AddTDs(emptyCells,sb);
                 sb.Append("</tr>");
             }
             sb.Append("</table></div></div>");
             return sb.ToString();
         }
 
-        private void AddTDs(int tdc, StringBuilder sb){
-            if(tdc > 0){
-                if(tdc == 1)
+        private void AddTDs(int emptyCells, StringBuilder sb){
+            if(emptyCells > 0){
+                if(emptyCells == 1)
                     sb.Append("<td></td>");
-                else sb.AppendFormat("<td colspan=\"{0}\"></td>",tdc);
+                else sb.AppendFormat("<td colspan=\"{0}\"></td>",emptyCells);
             }
         }
     }

@@ -43,8 +43,7 @@ namespace ZALBELIA.Reporter
                 reader.MoveToContent();
                 while (reader.Read())
                 {
-                    XmlNodeType nType = reader.NodeType;
-                    if (nType != XmlNodeType.Element)
+                    if (reader.NodeType != XmlNodeType.Element)
                         continue;
 
                     if (reader.LocalName == "report")
@@ -63,8 +62,7 @@ namespace ZALBELIA.Reporter
             // ReadFrom leaves the reader on the node after the page, so Read only moves past other nodes.
             while (!reader.EOF)
             {
-                XmlNodeType nType = reader.NodeType;
-                if (nType != XmlNodeType.Element)
+                if (reader.NodeType != XmlNodeType.Element)
                 {
                     reader.Read();
                     continue;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime;
 using System.Xml.Linq;
 
 namespace ZALBELIA.Reporter
@@ -50,9 +49,9 @@ namespace ZALBELIA.Reporter
 
         Rectangle CreateRectangle(XElement el)
         {
-            Rectangle tf = new Rectangle();
-            tf.SetCoordinates(el);
-            return tf;
+            Rectangle rectangle = new Rectangle();
+            rectangle.SetCoordinates(el);
+            return rectangle;
         }
 
         Line CreateLine(XElement el)
