@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Text;
 using System.Net.Mail;
 using System.Net;
@@ -19,9 +18,9 @@ namespace ZALBELIA.Reporter
                 mail.BodyEncoding = Encoding.UTF8;
                 if (!string.IsNullOrEmpty(icc))
                 {
-                    var iccs = icc.Split(new char[]{';'},StringSplitOptions.RemoveEmptyEntries);
-                    foreach(string iiccs in iccs)
-                        mail.Bcc.Add(iiccs.Trim());
+                    var bccAddresses = icc.Split(new char[]{';'},StringSplitOptions.RemoveEmptyEntries);
+                    foreach(string bccAddress in bccAddresses)
+                        mail.Bcc.Add(bccAddress.Trim());
                 }
                 using (SmtpClient client = new SmtpClient())
                 {
