@@ -21,8 +21,7 @@ namespace httppost
                 byRemoteInfo = o.UploadFile(indirizzo, "POST", nfile);
             }
             // Reply is read as UTF-8 whatever charset the server declares.
-            string sRemoteInfo = System.Text.Encoding.UTF8.GetString(byRemoteInfo, 0, byRemoteInfo.Length);
-            vret = sRemoteInfo;
+            vret = Encoding.UTF8.GetString(byRemoteInfo, 0, byRemoteInfo.Length);
             return vret;
         }
      }
