@@ -14,8 +14,6 @@ namespace rch
         public Microsoft.PointOfService.RCHGROUP.UPOS.MULTIFiscalPrinter MySerialTest = null;
         private DirectIOData IOUserData;
         string vret = "";
-        string vvret = "";
-        string vappo = "";
         string stest = "";
         /// <summary>
         /// Returns the last reply from the register, "ERRORE", "CARTAERRORE", or exception text
@@ -149,7 +147,6 @@ namespace rch
                         // earlier "ERRORE" or "CARTAERRORE".
                         while ((sLine = reader.ReadLine()) != null)
                         {
-                            vvret = "";
                             IOUserData = MySerialTest.DirectIO(0, 0, sLine);
 
                             stest = IOUserData.Object.ToString();
